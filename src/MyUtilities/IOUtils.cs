@@ -9,10 +9,8 @@ namespace MyUtilities
     {
         public static void ensureDirectoryExists(string path)
         {
-            if (!Directory.Exists(path))
-            {
-                Directory.CreateDirectory(path);
-            }
+            // CreateDirectory does nothing when the folder exists.
+            Directory.CreateDirectory(path);
         }
 
         /// <summary>
