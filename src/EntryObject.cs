@@ -16,20 +16,20 @@ namespace UserTracker
         public string Company { get; set; }
         public string Reason { get; set; }
         /// <summary>
-        /// Cached id parsed from ProfileUrl; 0 means not yet parsed, and it is never serialised
-        /// because it is private.
+        /// Cached id parsed from ProfileUrl; 0 means not yet parsed or no id in the link, and it is
+        /// never serialised because it is private.
         /// </summary>
-        private int UID { get; set; }
-        public int GetUID()
+        private long UID { get; set; }
+        public long GetUID()
         {
-            if (UID == 0)//always 0 at first construction
+            if (UID == 0 && ProfileUrl != null)//always 0 at first construction
             {
                 // The id is the base-62 text between "profile=" and "&profileCheck" in the profile
-                // link, converted to base 10 and cast to int.
+                // link, converted to base 10.
                 Match match = Regex.Match(ProfileUrl, @"profile=(.*?)&profileCheck");
-                if (match != null)
+                if (match.Success)
                 {
-                    UID = (int)StringUtils.Base62toBase10(match.Groups[1].Value);
+                    UID = StringUtils.Base62toBase10(match.Groups[1].Value);
                 }
             }
             return UID;
@@ -65,11 +65,11 @@ namespace UserTracker
 
         /// <summary>
         /// Equality and hashing use only the id, so a HashSet holds at most one entry per player
-        /// whatever the names or note.
+        /// whatever the names or note; an entry without an id equals only itself.
         /// </summary>
         public override int GetHashCode()
         {
-            return GetUID();
+            return GetUID().GetHashCode();
         }
 
         public override bool Equals(object obj)
@@ -77,7 +77,7 @@ namespace UserTracker
             if (obj == null || !(obj is EntryObject))
                 return false;
             EntryObject inTest = obj as EntryObject;
-            return inTest.GetHashCode() == GetHashCode();
+            return inTest.GetUID() == GetUID() && (GetUID() != 0 || inTest == this);
         }
 
         /// <summary>

@@ -52,6 +52,22 @@ namespace UserTracker.Tests
         }
 
         [Fact]
+        public void EntriesWithoutAnIdOrWithIdsBeyondIntAreAllKept()
+        {
+            const string link = "https://int1.darkorbit.com/index.es?profile={0}&profileCheck=xyz";
+            EntryObject largeId = new EntryObject { ProfileUrl = string.Format(link, "4GFfc5") };
+            HashSet<EntryObject> entries = new HashSet<EntryObject>
+            {
+                new EntryObject(),
+                new EntryObject { ProfileUrl = "https://int1.darkorbit.com/p/aB3-xyz/" },
+                new EntryObject { ProfileUrl = string.Format(link, "1") },
+                largeId
+            };
+            Assert.Equal(4, entries.Count);
+            Assert.Equal(4294967297L, largeId.GetUID());
+        }
+
+        [Fact]
         public void AddNewNamePutsNewestFirst()
         {
             EntryObject entry = new EntryObject { Names = new[] { "old", "older" } };
