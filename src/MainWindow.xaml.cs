@@ -173,11 +173,19 @@ namespace UserTracker
             Dictionary<string, string> dictToSend = ProfilePHPRequestBody.GetRequestDict(username);
             string url = ProfilePHPRequestBody.GetPHPUrl(ServerCode);
             // The call blocks the UI thread until the server replies.
-            HttpResponseMessage httpResponseMessage = 
-                httpClient.PostAsync(url, new FormUrlEncodedContent(dictToSend)).GetAwaiter().GetResult();
+            HttpResponseMessage httpResponseMessage;
+            try
+            {
+                httpResponseMessage = 
+                    httpClient.PostAsync(url, new FormUrlEncodedContent(dictToSend)).GetAwaiter().GetResult();
+            }
+            catch (HttpRequestException)
+            {
+                return null;
+            }
             string receivedJsonContent = httpResponseMessage.Content.ReadAsStringAsync().GetAwaiter().GetResult();
             ProfilePHPResponse pHPResponse = JsonUtils.GenerateObjectFromJsonString<ProfilePHPResponse>(receivedJsonContent);
-            if (!pHPResponse.IsSuccessful() || !pHPResponse.UserExists())
+            if (pHPResponse == null || !pHPResponse.IsSuccessful() || !pHPResponse.UserExists())
             {
                 return null;
             }
