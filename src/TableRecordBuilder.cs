@@ -99,9 +99,10 @@ namespace UserTracker
             newTupleComboBox.SetValue(Grid.ColumnProperty, tupleNumber);
             newTupleComboBox.IsReadOnly = templateTupleComboBox.IsReadOnly;
             newTupleComboBox.Background = templateTupleComboBox.Background;
-            // The selected index is copied before any items exist; with the template's 0, the
-            // first name shows only if WPF keeps that index once items are added.
-            newTupleComboBox.SelectedIndex = templateTupleComboBox.SelectedIndex;
+            // The template has no items, so its SelectedIndex reads -1; its set value (0) is copied
+            // instead, and WPF applies it once the items below are added.
+            newTupleComboBox.SetValue(ComboBox.SelectedIndexProperty,
+                templateTupleComboBox.ReadLocalValue(ComboBox.SelectedIndexProperty));
             foreach (string value in comboBoxItemValues)
             {
                 ComboBoxItem comboBoxItem = new ComboBoxItem
