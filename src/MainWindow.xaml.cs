@@ -142,20 +142,20 @@ namespace UserTracker
                         return;
                     }
                     string loadedUsernameThroughLoadedPage = usernameCompanyPair.GetUsername();
-                    bool entryUpdated = false;
+                    bool nameAdded = false;
                     if (loadedUsernameThroughLoadedPage != null && !loadedUsernameThroughLoadedPage.Equals(""))
                     {
-                        entryUpdated = !entryObj.Names.Contains(loadedUsernameThroughLoadedPage);
-                        if (entryUpdated)
+                        nameAdded = !entryObj.Names.Contains(loadedUsernameThroughLoadedPage);
+                        if (nameAdded)
                         {
                             entryObj.AddNewName(loadedUsernameThroughLoadedPage);
                             AddNewUsernameToComboBox(loadedUsernameThroughLoadedPage, entryObj.ComboBoxWhoseChildrenAreNames);
                         }
                     }
-                    bool entryUpdated2 = entryObj.ModifyCompanyValue(newCompany);
+                    bool companyUpdated = entryObj.ModifyCompanyValue(newCompany);
                     // After a refresh, only rows whose name or company changed stay checked and
                     // are outlined in red.
-                    entryObj.EntryCheckBoxRepresentation.IsChecked = entryUpdated2 || entryUpdated;
+                    entryObj.EntryCheckBoxRepresentation.IsChecked = companyUpdated || nameAdded;
                     if (entryObj.EntryCheckBoxRepresentation.IsChecked.Value)
                         HighLightCheckBox(entryObj.EntryCheckBoxRepresentation);
                 }
@@ -271,7 +271,7 @@ namespace UserTracker
 
         private bool LocateEntryByUIDStringThenHighlightAndCheckIt(string uid)
         {
-            bool notFound = false;
+            bool found = false;
             foreach (EntryObject entryObj in hashSetOfEntryObjects)
             {
                 CheckBox checkBox = entryObj.EntryCheckBoxRepresentation;
@@ -280,13 +280,12 @@ namespace UserTracker
                 checkBox.IsChecked = (entryObj.GetUID() + "").Equals(uid);
                 if (checkBox.IsChecked.Value)
                 {
-                    // Despite its name, notFound is true when the id was found.
-                    notFound = true;
+                    found = true;
                     HighLightCheckBox(checkBox);
                     break;
                 }
             }
-            return notFound;
+            return found;
         }
 
         private void ServerList_SelectionChanged(object sender, SelectionChangedEventArgs e)
