@@ -325,16 +325,16 @@ namespace UserTracker
 
         private void AddNewUserEntry(EntryObject entryObject)
         {
-            TableRecordBuilder.CheckBoxTuplesPair checkedBoxTupleSet =
+            TableRecordBuilder.CheckBoxTuplesPair checkBoxTuplesPair =
                         TableRecordBuilder
                         .BuildRecord(entryObject.Names, entryObject.ProfileUrl, entryObject.Company,
                         (entryObject.GetUID() + ""), entryObject.Reason);
-            CheckBox checkBox = checkedBoxTupleSet.GetCheckBox();
+            CheckBox checkBox = checkBoxTuplesPair.GetCheckBox();
             // A row that could not be built never reaches the UI.
             if (checkBox == null) return;
             entryObject.EntryCheckBoxRepresentation = checkBox;
             checkBox.Click += new RoutedEventHandler(UserEntryCheckBox_Click);
-            UIElement[] tupleElements = checkedBoxTupleSet.GetTupleUIElements();
+            UIElement[] tupleElements = checkBoxTuplesPair.GetTupleUIElements();
             // Cell order here matches the order of values passed to BuildRecord above.
             ComboBox comboBox = tupleElements[0] as ComboBox;
             comboBox.PreviewMouseDown += new MouseButtonEventHandler(Names_PreviewMouseDown);

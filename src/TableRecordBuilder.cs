@@ -29,8 +29,8 @@ namespace UserTracker
             {
                 Grid templateRecordGrid = TemplateRecord.Content as Grid;
                 
-                ColumnDefinitionCollection templateTupleComplexity = templateRecordGrid.ColumnDefinitions;
-                int numOfTuples = templateTupleComplexity.Count();
+                ColumnDefinitionCollection templateColumnDefinitions = templateRecordGrid.ColumnDefinitions;
+                int numOfTuples = templateColumnDefinitions.Count();
                 // Nothing is built on a count mismatch, so callers must check for null before
                 // using the pair.
                 if (numOfTuples != recordValues.Length)
@@ -41,7 +41,7 @@ namespace UserTracker
                 // The width and column widths are copied so new rows line up under the header,
                 // which uses the same five widths.
                 Grid newCheckBoxTupleGrid = new Grid { Width = templateRecordGrid.Width };
-                foreach (ColumnDefinition templateColDef in templateTupleComplexity)
+                foreach (ColumnDefinition templateColDef in templateColumnDefinitions)
                 {
                     ColumnDefinition newColumnDef = new ColumnDefinition
                     {
