@@ -1,5 +1,6 @@
 using MyUtilities;
 using Newtonsoft.Json;
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using System.Windows.Controls;
 
@@ -86,7 +87,7 @@ namespace UserTracker
         /// </summary>
         public void AddNewName(string newName)
         {
-            System.Collections.Generic.List<string> newNames = new System.Collections.Generic.List<string>();
+            List<string> newNames = new List<string>();
             newNames.Add(newName);
             foreach (string name in Names)
             {
